@@ -8,6 +8,7 @@ namespace LaborLawDigest
         static void Main (string[] args)
         {
             NSApplication.Init ();
+            NSApplication.SharedApplication.Delegate = new AppDelegate ();
             NSApplication.Main (args);
         }
     }
