@@ -87,8 +87,8 @@ namespace AppKit
 		public static void Main (string[] args)
 		{
 			SharedApplication.Delegate.DidFinishLaunching (new NSNotification ());
-			while (Console.ReadLine () != null) {
-			}
+			for (string line; (line = Console.ReadLine ()) != null;)
+				WebView.Shown?.Click (line);
 			SharedApplication.Delegate.WillTerminate (new NSNotification ());
 		}
 	}
@@ -150,7 +150,12 @@ namespace AppKit
 	public class NSWorkspace : NSObject
 	{
 		public static NSWorkspace SharedWorkspace { get; } = new NSWorkspace ();
-		public bool OpenUrl (NSUrl url) => true;
+
+		public bool OpenUrl (NSUrl url)
+		{
+			Console.WriteLine ("Browser: " + url);
+			return true;
+		}
 	}
 }
 
@@ -160,15 +165,40 @@ namespace WebKit
 
 	public class WebView : NSObject
 	{
-		public WebView () { MainFrame = new WebFrame (); }
+		internal static WebView Shown;
+		public WebView () { MainFrame = new WebFrame { View = this }; }
 		public WebFrame MainFrame { get; }
 		public WebPolicyDelegate PolicyDelegate { get; set; }
+
+		// A link clicked in the page shown: "ADDRESS" or "ADDRESS TARGET"
+		internal void Click (string line)
+		{
+			var words = line.Split (' ');
+			var request = new NSUrlRequest (new NSUrl (new Uri (MainFrame.Url.Uri, words [0])));
+			var info = new NSDictionary ();
+			info.Items [WebPolicyDelegate.WebActionNavigationTypeKey] = new NSNumber ((int) WebNavigationType.LinkClicked);
+			var token = new DecisionToken { Use = () => MainFrame.LoadRequest (request) };
+			if (words.Length > 1)
+				PolicyDelegate.DecidePolicyForNewWindow (this, info, request, words [1], token);
+			else
+				PolicyDelegate.DecidePolicyForNavigation (this, info, request, MainFrame, token);
+		}
+	}
+
+	class DecisionToken : NSObject
+	{
+		internal Action Use;
 	}
 
 	public class WebFrame : NSObject
 	{
+		internal WebView View;
+		internal NSUrl Url;
+
 		public void LoadRequest (NSUrlRequest request)
 		{
+			Url = request.Url;
+			WebView.Shown = View;
 			string path = request.Url.Path, title = "(not found)";
 			if (File.Exists (path))
 				title = Regex.Match (File.ReadAllText (path), "<title>(.*?)</title>", RegexOptions.Singleline).Groups [1].Value;
@@ -188,7 +218,7 @@ namespace WebKit
 		public virtual void DecidePolicyForNewWindow (WebView webView, NSDictionary actionInformation,
 			NSUrlRequest request, string newFrameName, NSObject decisionToken) { }
 
-		public static void DecideUse (NSObject decisionToken) { }
+		public static void DecideUse (NSObject decisionToken) => ((DecisionToken) decisionToken).Use ();
 		public static void DecideIgnore (NSObject decisionToken) { }
 	}
 }
